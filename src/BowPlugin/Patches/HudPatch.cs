@@ -79,7 +79,7 @@ public static class HudPatch
 
         // Full zoom takes less time as bow skill rises. For example, a factor of 1 and a
         // diminishing return of 0.2 give 2.5 × 0.8 = 2 seconds.
-        var maxIntimer = (2.5 * (Plugin._bowZoomSpeedFactor.Value - Helper.DiminishingReturn(player.GetSkillLevel(Skills.SkillType.Bows))));
+        var maxIntimer = (2.5 * (Plugin._bowZoomSpeedFactor.Value - Helper.DiminishingReturn(player.GetSkillLevel(Skills.SkillType.Bows), 0f, 100f)));
         // t runs from 0 to 1 as the zoom timer moves from 0.1 seconds to maxIntimer.
         var t = Mathf.InverseLerp(0.1f, (float) maxIntimer, Plugin._zoomIntimer);
         if (Plugin._enableAutoZoom.Value == Toggle.On)
