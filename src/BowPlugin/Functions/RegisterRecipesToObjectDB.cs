@@ -81,7 +81,7 @@ namespace BowPlugin.Functions
             // The station setting is trimmed, so stray spaces around the prefab name do no harm.
             // The name must match a ZNetScene prefab that has a CraftingStation; the lookup result
             // is used without a check.
-            SRecipe.m_craftingStation = zNetScene.GetPrefab(ConfigSetup._crossbowBlackMetalCraftingStation.Value.Trim()).GetComponent<CraftingStation>();
+            SRecipe.m_craftingStation = zNetScene.GetPrefab(ConfigSetup._blackmetalBowCraftingStation.Value.Trim()).GetComponent<CraftingStation>();
             // The weapon is repaired at the same station it is crafted at.
             SRecipe.m_repairStation = SRecipe.m_craftingStation;
             SRecipe.m_minStationLevel = 1;
@@ -222,7 +222,7 @@ namespace BowPlugin.Functions
             SRecipe.m_amount = 1;
             SRecipe.m_enabled = ConfigSetup._silverBowEnable.Value;
             SRecipe.m_qualityResultAmountMultiplier = 1f;
-            SRecipe.m_craftingStation = zNetScene.GetPrefab(ConfigSetup._seekerBowCraftingStation.Value.Trim()).GetComponent<CraftingStation>();
+            SRecipe.m_craftingStation = zNetScene.GetPrefab(ConfigSetup._silverBowCraftingStation.Value.Trim()).GetComponent<CraftingStation>();
             SRecipe.m_repairStation = SRecipe.m_craftingStation;
             SRecipe.m_minStationLevel = 1;
             SRecipe.m_requireOnlyOneIngredient = false;

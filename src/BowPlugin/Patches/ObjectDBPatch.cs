@@ -73,11 +73,11 @@ public static class ObjectDBPatch
                 Plugin._critBonus.SettingChanged += delegate { SE_Crit.SetCritBonus(Plugin._critBonus.Value); };
                 SE_Crit.SetCritBonus(Plugin._critBonus.Value);
                 
-                // A crit chance of zero or less returns from the whole postfix, so no later item
-                // in the list is processed.
+                // A crit chance of zero or less leaves this bow without the effect; the pass goes
+                // on with the next item.
                 if (Plugin._critChance.Value <= 0f)
                 {
-                    return;
+                    continue;
                 }
                 
                 itemDrop.m_itemData.m_shared.m_equipStatusEffect = SE_Crit;
@@ -85,7 +85,7 @@ public static class ObjectDBPatch
             // When _IsBBHInstalled is set, projectile switching and arrow pickup are left out.
             if (Plugin._IsBBHInstalled)
             {
-                return;
+                continue;
             }
 
             SwitchProjectile.Init(itemDrop);
