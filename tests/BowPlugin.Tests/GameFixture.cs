@@ -43,6 +43,8 @@ namespace BowPlugin.Tests
             ZNet.instance = new ZNet();
             new GameObject("MessageHud").AddComponent<MessageHud>();
             new GameObject("GameCamera").AddComponent<GameCamera>();
+            GameWorld.NewZNetScene();
+            GameWorld.NewObjectDB();
         }
 
         public string ConfigFile => Path.Combine(ConfigDir, "seltetor.BowPlugin.cfg");
@@ -54,6 +56,14 @@ namespace BowPlugin.Tests
             Time.time += dt;
             Manager.SendMessage("Update");
             Input.NextFrame();
+        }
+
+        /// <summary>A key pressed in one frame and let go.</summary>
+        public void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Frame();
+            Input.SetKey(key, false);
         }
 
         /// <summary>Runs frames until the condition holds or five seconds pass.</summary>

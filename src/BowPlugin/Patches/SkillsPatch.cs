@@ -57,7 +57,7 @@ public static class SkillsPatch
                         var expDisplayFloat = skill.m_accumulator / (skill.GetNextLevelRequirement() / 100f);
 
                         __instance.m_player.Message(MessageHud.MessageType.TopLeft, string.Format(
-                            "Level {0} {1} [{2}/{3} ({4}%)",
+                            "Level {0} {1} [{2}/{3}] ({4}%)",
                             Helper.tFloat(skill.m_level, 0), skill.m_info.m_skill.ToString(),
                             Helper.tFloat(skill.m_accumulator, 2), Helper.tFloat(skill.GetNextLevelRequirement(), 2),
                             Helper.tFloat(expDisplayFloat, 0)), 0, skill.m_info.m_icon);
