@@ -21,24 +21,12 @@ namespace BowPlugin.Tests
 
         private static string LastMessage => MessageHud.instance.m_messages.LastOrDefault();
 
-        /// <summary>A new local player holding the game's bow, with the given ammo in the next slots.</summary>
-        private static Player Archer(params string[] ammo)
-        {
-            var player = GameWorld.NewPlayer();
-            player.EquipItem(GameWorld.Give(player, Prefab("Bow")));
-            foreach (var name in ammo) GameWorld.Give(player, Prefab(name));
-            return player;
-        }
-
         private static Attack NewAttack() => new Attack { m_projectileVel = 60f, m_projectileVelMin = 2f, m_projectileAccuracy = 10f, m_projectileAccuracyMin = 20f };
-
-        private static ItemDrop.ItemData Weapon(string name, Skills.SkillType skill) =>
-            new ItemDrop.ItemData { m_shared = { m_name = name, m_itemType = ItemDrop.ItemData.ItemType.Bow, m_skillType = skill, m_ammoType = "$ammo_arrows" } };
 
         [Fact]
         public void NextArrowHotkey_EquipsTheNextKindBySlotAndWraps()
         {
-            var player = Archer("ArrowWood", "ArrowFlint", "ArrowWood");
+            var player = GameWorld.NewArcher("ArrowWood", "ArrowFlint", "ArrowWood");
             player.EquipItem(player.GetInventory().GetAllItems()[1]);
 
             _game.Press(KeyCode.G);
@@ -56,11 +44,11 @@ namespace BowPlugin.Tests
             _game.Press(KeyCode.G);
             Assert.Equal("<size=28>There's no bow in your inventory.</size>", LastMessage);
 
-            Archer();
+            GameWorld.NewArcher();
             _game.Press(KeyCode.G);
             Assert.Equal("<size=28>There's no arrow in your inventory.</size>", LastMessage);
 
-            Archer("ArrowWood", "ArrowWood");
+            GameWorld.NewArcher("ArrowWood", "ArrowWood");
             _game.Press(KeyCode.G);
             Assert.Equal("<size=28>You only have one type of arrow.</size>", LastMessage);
 
@@ -73,7 +61,7 @@ namespace BowPlugin.Tests
         [Fact]
         public void NextArrowHotkey_IsIgnoredWhileChatIsOpen()
         {
-            var player = Archer("ArrowWood", "ArrowFlint");
+            var player = GameWorld.NewArcher("ArrowWood", "ArrowFlint");
             var ammo = player.GetInventory().GetAllItems()[1];
             player.EquipItem(ammo);
             var messages = MessageHud.instance.m_messages.Count;
@@ -94,7 +82,7 @@ namespace BowPlugin.Tests
         [Fact]
         public void ZoomCancelKey_PutsTheViewBackAndStopsWalking()
         {
-            var player = Archer();
+            var player = GameWorld.NewArcher();
             player.SetWalk(true);
             Plugin._defaultZoom = 65f;
             GameCamera.instance.m_fov = 40f;
@@ -112,7 +100,7 @@ namespace BowPlugin.Tests
         [Fact]
         public void AttackStart_TunesABowOrCrossbowShot()
         {
-            var player = Archer("ArrowWood");
+            var player = GameWorld.NewArcher("ArrowWood");
             player.EquipItem(player.GetInventory().GetAllItems()[1]);
             var attack = NewAttack();
             attack.Start(player, player.GetCurrentWeapon());
@@ -121,7 +109,7 @@ namespace BowPlugin.Tests
             Plugin._xbowLaunchAngle.Value = -3f;
             try
             {
-                var crossbow = Weapon("$item_crossbow", Skills.SkillType.Crossbows);
+                var crossbow = GameWorld.Weapon("$item_crossbow", Skills.SkillType.Crossbows);
                 player.EquipItem(crossbow);
                 attack = NewAttack();
                 attack.Start(player, crossbow);
@@ -136,14 +124,14 @@ namespace BowPlugin.Tests
         [Fact]
         public void AttackStart_LeavesBaitAndOtherWeaponsAlone()
         {
-            var player = Archer();
+            var player = GameWorld.NewArcher();
             player.EquipItem(new ItemDrop.ItemData { m_shared = { m_name = "$item_fishingbait", m_itemType = ItemDrop.ItemData.ItemType.Consumable, m_ammoType = "$ammo_arrows" } });
             var attack = NewAttack();
             attack.Start(player, player.GetCurrentWeapon());
             Assert.Equal((60f, 10f, 0f), (attack.m_projectileVel, attack.m_projectileAccuracy, attack.m_launchAngle));
 
-            player = Archer();
-            var sword = Weapon("$item_sword", Skills.SkillType.Swords);
+            player = GameWorld.NewArcher();
+            var sword = GameWorld.Weapon("$item_sword", Skills.SkillType.Swords);
             sword.m_shared.m_itemType = ItemDrop.ItemData.ItemType.OneHandedWeapon;
             player.EquipItem(sword);
             attack = NewAttack();
@@ -154,7 +142,7 @@ namespace BowPlugin.Tests
         [Fact]
         public void CriticalHit_MultipliesTheDamageAndShowsTheMessage()
         {
-            var player = Archer();
+            var player = GameWorld.NewArcher();
             var crit = Assert.IsType<SE_Critical>(player.GetSEMan().GetStatusEffect("BowPlugin".GetStableHashCode()));
             try
             {
@@ -192,7 +180,7 @@ namespace BowPlugin.Tests
         [Fact]
         public void Tooltip_AddsTheSneakBackstabAndTheCriticalLinesToBows()
         {
-            var player = Archer();
+            var player = GameWorld.NewArcher();
             player.m_skills.GetSkill(Skills.SkillType.Sneak).m_level = 50f;
             var bow = player.GetCurrentWeapon();
             bow.m_shared.m_backstabBonus = 3f;
@@ -202,7 +190,7 @@ namespace BowPlugin.Tests
                                 "\n$bbp_critical_chance: <color=orange>25%</color>\n$bbp_critical_damage: <color=orange>3x</color>\n",
                     ItemDrop.ItemData.GetTooltip(bow, 1, false, 0f));
 
-                var sword = Weapon("$item_sword", Skills.SkillType.Swords);
+                var sword = GameWorld.Weapon("$item_sword", Skills.SkillType.Swords);
                 sword.m_shared.m_itemType = ItemDrop.ItemData.ItemType.OneHandedWeapon;
                 Assert.Contains("$item_backstab: <color=orange>1x</color>\n", ItemDrop.ItemData.GetTooltip(sword, 1, false, 0f));
 
@@ -222,7 +210,7 @@ namespace BowPlugin.Tests
         public void ProjectileHit_ASneakHitRaisesSneak()
         {
             var player = GameWorld.NewPlayer();
-            var weapon = Weapon("$item_crossbow", Skills.SkillType.Crossbows);
+            var weapon = GameWorld.Weapon("$item_crossbow", Skills.SkillType.Crossbows);
             weapon.m_shared.m_attack.m_bowDraw = weapon.m_shared.m_attack.m_requiresReload = true;
             player.EquipItem(weapon);
             var target = new GameObject("Deer");

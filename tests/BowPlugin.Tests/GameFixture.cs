@@ -43,6 +43,7 @@ namespace BowPlugin.Tests
             ZNet.instance = new ZNet();
             new GameObject("MessageHud").AddComponent<MessageHud>();
             new GameObject("GameCamera").AddComponent<GameCamera>();
+            new Sprite { name = "crosshair_bow" };
             GameWorld.NewZNetScene();
             GameWorld.NewObjectDB();
         }
@@ -156,6 +157,19 @@ namespace BowPlugin.Tests
             Player.m_localPlayer = player;
             return player;
         }
+
+        /// <summary>A new local player holding the game's bow, with the given ammo in the next slots.</summary>
+        public static Player NewArcher(params string[] ammo)
+        {
+            var player = NewPlayer();
+            player.EquipItem(Give(player, ObjectDB.instance.GetItemPrefab("Bow")));
+            foreach (var name in ammo) Give(player, ObjectDB.instance.GetItemPrefab(name));
+            return player;
+        }
+
+        /// <summary>A weapon of the Bow item type trained by the given skill.</summary>
+        public static ItemDrop.ItemData Weapon(string name, Skills.SkillType skill) =>
+            new ItemDrop.ItemData { m_shared = { m_name = name, m_itemType = ItemDrop.ItemData.ItemType.Bow, m_skillType = skill, m_ammoType = "$ammo_arrows" } };
 
         /// <summary>A copy of the prefab's item data (sharing its shared data), put in the player's inventory.</summary>
         public static ItemDrop.ItemData Give(Player player, GameObject prefab)

@@ -157,10 +157,10 @@ public static class PlayerPatch
         if (Plugin._scaleByXbowLevel.Value == Toggle.On)
         {
             player.GetCurrentWeapon().m_shared.m_attack.m_reloadTime = 3.5f;
-            // The reload reduction reads the Bows skill level, scaled the same way from a 3.5
+            // The reload reduction reads the Crossbows skill level, scaled the same way from a 3.5
             // base.
             var xbowReloadSpeedByLevel = Plugin._xbowReloadSpeedFactor.Value *
-                                         Helper.DiminishingReturn(player.GetSkillLevel(Skills.SkillType.Bows), 0f,
+                                         Helper.DiminishingReturn(player.GetSkillLevel(Skills.SkillType.Crossbows), 0f,
                                              100f);
             player.GetCurrentWeapon().m_shared.m_attack.m_reloadTime = 3.5f - (float)xbowReloadSpeedByLevel;
         }
