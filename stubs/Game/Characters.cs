@@ -94,14 +94,12 @@ public class Humanoid : Character
                 m_leftItem = item;
                 break;
             case ItemDrop.ItemData.ItemType.OneHandedWeapon:
-            case ItemDrop.ItemData.ItemType.TwoHandedWeapon:
                 UnequipItem(m_rightItem);
                 m_rightItem = item;
                 break;
             default:
                 return false;
         }
-        item.m_equipped = true;
         m_seman.AddStatusEffect(item.m_shared.m_equipStatusEffect);
         return true;
     }
@@ -112,7 +110,6 @@ public class Humanoid : Character
         if (m_ammoItem == item) m_ammoItem = null;
         if (m_leftItem == item) m_leftItem = null;
         if (m_rightItem == item) m_rightItem = null;
-        item.m_equipped = false;
         m_seman.RemoveStatusEffect(item.m_shared.m_equipStatusEffect);
     }
 }
@@ -224,8 +221,6 @@ public class Player : Humanoid
 
         public enum ActionType
         {
-            Equip,
-            Unequip,
             Reload
         }
     }
@@ -322,14 +317,9 @@ public class Skills : MonoBehaviour
     {
         None = 0,
         Swords = 1,
-        Knives = 2,
-        Clubs = 3,
-        Bows = 4,
-        Crossbows = 5,
-        Fishing = 6,
-        Sneak = 101,
-        Run = 102,
-        Jump = 103
+        Bows = 2,
+        Crossbows = 3,
+        Sneak = 101
     }
 }
 

@@ -51,7 +51,6 @@ public class ItemDrop : MonoBehaviour
         public SharedData m_shared = new SharedData();
         public int m_stack = 1;
         public Vector2i m_gridPos;
-        public bool m_equipped;
         public GameObject m_lastProjectile;
 
         public ItemData Clone() => (ItemData)MemberwiseClone();
@@ -67,7 +66,7 @@ public class ItemDrop : MonoBehaviour
             if (damages.m_pierce > 0f) text.Append($"\n$inventory_pierce: <color=orange>{damages.m_pierce}</color>");
             if (damages.m_fire > 0f) text.Append($"\n$inventory_fire: <color=orange>{damages.m_fire}</color>");
             if (damages.m_lightning > 0f) text.Append($"\n$inventory_lightning: <color=orange>{damages.m_lightning}</color>");
-            if (item.m_shared.m_itemType is ItemType.Bow or ItemType.OneHandedWeapon or ItemType.TwoHandedWeapon)
+            if (item.m_shared.m_itemType is ItemType.Bow or ItemType.OneHandedWeapon)
             {
                 text.Append($"\n$item_knockback: <color=orange>{item.m_shared.m_attackForce}</color>");
                 text.Append($"\n$item_backstab: <color=orange>{item.m_shared.m_backstabBonus}x</color>");
@@ -78,14 +77,11 @@ public class ItemDrop : MonoBehaviour
 
         public enum ItemType
         {
-            None,
             Material,
             Consumable,
             OneHandedWeapon,
             Bow,
-            Ammo,
-            TwoHandedWeapon,
-            Trophy
+            Ammo
         }
 
         [Serializable]
@@ -108,13 +104,12 @@ public class ItemDrop : MonoBehaviour
 
 public class HitData
 {
-    public DamageTypes m_damage;
     public float m_backstabBonus = 1f;
 
     [Serializable]
     public struct DamageTypes
     {
-        public float m_damage, m_blunt, m_slash, m_pierce, m_fire, m_frost, m_lightning, m_poison, m_spirit;
+        public float m_pierce, m_fire, m_lightning;
     }
 }
 

@@ -84,12 +84,7 @@ namespace UnityEngine
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
     }
 
