@@ -39,11 +39,9 @@ namespace BepInEx
         {
             var metadata = (BepInPlugin)Attribute.GetCustomAttribute(GetType(), typeof(BepInPlugin));
             Config = new ConfigFile(Path.Combine(Paths.ConfigPath, metadata.GUID + ".cfg"), false, metadata);
-            Logger = BepInEx.Logging.Logger.CreateLogSource(metadata.Name);
         }
 
         public ConfigFile Config { get; }
-        protected ManualLogSource Logger { get; }
     }
 
     public class PluginInfo
@@ -126,16 +124,14 @@ namespace BepInEx.Logging
 
     public class LogEventArgs : EventArgs
     {
-        public LogEventArgs(object data, LogLevel level, ManualLogSource source)
+        public LogEventArgs(object data, LogLevel level)
         {
             Data = data;
             Level = level;
-            Source = source;
         }
 
         public object Data { get; }
         public LogLevel Level { get; }
-        public ManualLogSource Source { get; }
     }
 
     public class ManualLogSource
@@ -149,7 +145,7 @@ namespace BepInEx.Logging
         public void Log(LogLevel level, object data)
         {
             System.Console.WriteLine($"[{level,-7}:{SourceName,10}] {data}");
-            LogEvent?.Invoke(this, new LogEventArgs(data, level, this));
+            LogEvent?.Invoke(this, new LogEventArgs(data, level));
         }
 
         public void LogDebug(object data) => Log(LogLevel.Debug, data);

@@ -78,7 +78,7 @@ public class Humanoid : Character
     /// Ammo goes to the ammo slot, a bow to the left hand, another weapon to the right hand; the
     /// item's equip status effect goes on the character while it is equipped.
     /// </summary>
-    public bool EquipItem(ItemDrop.ItemData item, bool triggerEquipEffects = true)
+    public bool EquipItem(ItemDrop.ItemData item)
     {
         if (item == null) return false;
         switch (item.m_shared.m_itemType)
@@ -157,7 +157,7 @@ public class Player : Humanoid
 
     public override void RaiseSkill(Skills.SkillType skill, float value = 1f) => m_skills.RaiseSkill(skill, value);
 
-    /// <summary>Whether the character turns with the camera; the game's own rule: never.</summary>
+    /// <summary>Whether the character turns with the camera; in the stand-in it turns only by input.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool AlwaysRotateCamera() => false;
 
@@ -260,7 +260,7 @@ public class Inventory
     }
 
     /// <summary>The ammo of this kind in the first slot that holds one.</summary>
-    public ItemDrop.ItemData GetAmmoItem(string ammoName, string matchPrefabName = null) =>
+    public ItemDrop.ItemData GetAmmoItem(string ammoName) =>
         m_inventory.Where(i => i.m_shared.m_itemType is ItemDrop.ItemData.ItemType.Ammo or ItemDrop.ItemData.ItemType.Consumable
                                && i.m_shared.m_ammoType == ammoName)
             .OrderBy(i => i.m_gridPos.y * m_width + i.m_gridPos.x).FirstOrDefault();

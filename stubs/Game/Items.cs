@@ -39,17 +39,16 @@ public class ItemDrop : MonoBehaviour
 {
     public ItemData m_itemData = new ItemData();
 
+    /// <summary>A dropped item wakes; the stand-in has nothing more to set up.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Awake()
     {
-        if (m_itemData.m_stack < 1) m_itemData.m_stack = 1;
     }
 
     [Serializable]
     public class ItemData
     {
         public SharedData m_shared = new SharedData();
-        public int m_stack = 1;
         public Vector2i m_gridPos;
         public GameObject m_lastProjectile;
 

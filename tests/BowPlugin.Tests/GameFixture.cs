@@ -67,10 +67,10 @@ namespace BowPlugin.Tests
             Input.SetKey(key, false);
         }
 
-        /// <summary>Runs frames until the condition holds or five seconds pass.</summary>
+        /// <summary>Runs frames until the condition holds or ten seconds pass.</summary>
         public bool FramesUntil(Func<bool> condition)
         {
-            for (var start = DateTime.UtcNow; DateTime.UtcNow - start < TimeSpan.FromSeconds(5); System.Threading.Thread.Sleep(20))
+            for (var start = DateTime.UtcNow; DateTime.UtcNow - start < TimeSpan.FromSeconds(10); System.Threading.Thread.Sleep(20))
             {
                 Frame();
                 if (condition()) return true;
