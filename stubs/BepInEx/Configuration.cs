@@ -34,14 +34,14 @@ namespace BepInEx.Configuration
 
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, ConfigDescription configDescription = null)
         {
-            var existing = m_entries.FirstOrDefault(e => e.Section == section && e.Key == key);
+            var existing = Find(section, key);
             if (existing != null) return (ConfigEntry<T>)existing;
             var entry = new ConfigEntry<T>(this, section, key, defaultValue, configDescription);
             m_entries.Add(entry);
-            if (m_unboundValues.TryGetValue(section + "\n" + key, out var text))
+            if (m_unboundValues.TryGetValue(UnboundKey(section, key), out var text))
             {
                 entry.BoxedValue = entry.Parse(text);
-                m_unboundValues.Remove(section + "\n" + key);
+                m_unboundValues.Remove(UnboundKey(section, key));
             }
             if (SaveOnConfigSet) Save();
             return entry;
@@ -67,8 +67,8 @@ namespace BepInEx.Configuration
                 if (split < 0) throw new FormatException($"{ConfigFilePath}, line {lineNumber}: {line}");
                 var key = line.Substring(0, split).Trim();
                 var text = line.Substring(split + 1).Trim();
-                var entry = m_entries.FirstOrDefault(e => e.Section == section && e.Key == key);
-                if (entry == null) unbound[section + "\n" + key] = text;
+                var entry = Find(section, key);
+                if (entry == null) unbound[UnboundKey(section, key)] = text;
                 else values.Add((entry, entry.Parse(text)));
             }
 
@@ -108,6 +108,10 @@ namespace BepInEx.Configuration
             Directory.CreateDirectory(Path.GetDirectoryName(ConfigFilePath)!);
             File.WriteAllText(ConfigFilePath, text.ToString());
         }
+
+        private ConfigEntryBase Find(string section, string key) => m_entries.FirstOrDefault(e => e.Section == section && e.Key == key);
+
+        private static string UnboundKey(string section, string key) => section + "\n" + key;
 
         internal void OnSettingChanged()
         {

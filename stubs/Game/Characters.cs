@@ -130,7 +130,7 @@ public class Player : Humanoid
 
     public void Awake()
     {
-        m_skills = GetComponent<Skills>() ?? gameObject.AddComponent<Skills>();
+        m_skills = gameObject.AddComponent<Skills>();
         m_skills.m_player = this;
     }
 

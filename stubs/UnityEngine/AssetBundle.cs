@@ -42,8 +42,13 @@ namespace UnityEngine
                 }
                 var parts = line.Split(new[] { '=' }, 2);
                 var path = parts[0].Trim().Split('.');
-                var component = current.m_components.FirstOrDefault(c => c.GetType().Name == path[0])
-                                ?? AddAssetComponent(current, FindType(path[0]));
+                var component = current.m_components.FirstOrDefault(c => c.GetType().Name == path[0]);
+                if (component == null)
+                {
+                    // An asset's components never wake; copies made by Instantiate do.
+                    component = current.Attach(FindType(path[0]));
+                    component.m_awoken = true;
+                }
                 if (parts.Length == 2) SetPath(component, path, 1, parts[1].Trim(), bundle);
             }
             return bundle;
@@ -51,16 +56,6 @@ namespace UnityEngine
 
         public T LoadAsset<T>(string name) where T : Object =>
             m_assets.TryGetValue(name, out var asset) ? asset as T : null;
-
-        /// <summary>An asset's components never wake; copies made by Instantiate do.</summary>
-        private static Component AddAssetComponent(GameObject go, Type type)
-        {
-            var component = (Component)Activator.CreateInstance(type);
-            component.m_gameObject = go;
-            component.m_awoken = true;
-            go.m_components.Add(component);
-            return component;
-        }
 
         private static Type FindType(string typeName) =>
             typeof(Object).Assembly.GetTypes().First(t => t.Name == typeName && typeof(Object).IsAssignableFrom(t));

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
-        internal bool m_dontDestroyOnLoad;
 
         public GameObject() : this("New Game Object")
         {
@@ -51,10 +50,16 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            var component = Attach(componentType);
+            AwakeIfActive();
+            return component;
+        }
+
+        internal Component Attach(Type componentType)
+        {
             var component = (Component)Activator.CreateInstance(componentType);
             component.m_gameObject = this;
             m_components.Add(component);
-            AwakeIfActive();
             return component;
         }
 

@@ -15,9 +15,11 @@ namespace UnityEngine
         private string m_objectName = "";
         internal bool m_destroyed;
 
-        public Object()
+        public Object() => Track(this);
+
+        private static void Track(Object obj)
         {
-            lock (s_live) s_live.Add(this);
+            lock (s_live) s_live.Add(obj);
         }
 
         public virtual string name
@@ -73,7 +75,7 @@ namespace UnityEngine
             if (original is ScriptableObject so)
             {
                 clone = (Object)so.MemberwiseClone();
-                lock (s_live) s_live.Add(clone);
+                Track(clone);
                 map[so] = clone;
                 CopyFields(clone, map);
             }
@@ -101,7 +103,7 @@ namespace UnityEngine
             foreach (var component in source.m_components.Where(x => x is not Transform))
             {
                 var copy = (Component)component.MemberwiseClone();
-                lock (s_live) s_live.Add(copy);
+                Track(copy);
                 copy.m_gameObject = go;
                 copy.m_awoken = false;
                 go.m_components.Add(copy);
@@ -162,10 +164,9 @@ namespace UnityEngine
             lock (s_live) s_live.Remove(obj);
         }
 
+        /// <summary>Loading a scene destroys nothing in the stand-in, so every object already outlives it.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            var go = target is Component c ? c.gameObject : target as GameObject;
-            if (go) go.m_dontDestroyOnLoad = true;
         }
 
         /// <summary>Runs a message (Awake, Update, OnDestroy, ...) on a component, as the engine does.</summary>

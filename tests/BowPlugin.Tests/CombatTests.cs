@@ -17,8 +17,6 @@ namespace BowPlugin.Tests
 
         public CombatTests(GameFixture game) => _game = game;
 
-        private static GameObject Prefab(string name) => ObjectDB.instance.GetItemPrefab(name);
-
         private static string LastMessage => MessageHud.instance.m_messages.LastOrDefault();
 
         private static Attack NewAttack() => new Attack { m_projectileVel = 60f, m_projectileVelMin = 2f, m_projectileAccuracy = 10f, m_projectileAccuracyMin = 20f };
@@ -53,7 +51,7 @@ namespace BowPlugin.Tests
             Assert.Equal("<size=28>You only have one type of arrow.</size>", LastMessage);
 
             var player = GameWorld.NewPlayer();
-            var bow = GameWorld.Give(player, Prefab("Bow"));
+            var bow = GameWorld.Give(player, ObjectDB.instance.GetItemPrefab("Bow"));
             _game.Press(KeyCode.G);
             Assert.Same(bow, player.GetCurrentWeapon());
         }
