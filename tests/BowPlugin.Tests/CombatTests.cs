@@ -207,21 +207,29 @@ namespace BowPlugin.Tests
         [Fact]
         public void ProjectileHit_ASneakHitRaisesSneak()
         {
-            var player = GameWorld.NewPlayer();
-            var weapon = GameWorld.Weapon("$item_crossbow", Skills.SkillType.Crossbows);
-            weapon.m_shared.m_attack.m_bowDraw = weapon.m_shared.m_attack.m_requiresReload = true;
-            player.EquipItem(weapon);
+            var bow = GameWorld.Weapon("$item_bow", Skills.SkillType.Bows);
+            bow.m_shared.m_attack.m_bowDraw = true;
+            var crossbow = GameWorld.Weapon("$item_crossbow", Skills.SkillType.Crossbows);
+            crossbow.m_shared.m_attack.m_requiresReload = true;
             var target = new GameObject("Deer");
             var collider = target.AddComponent<Collider>();
             target.AddComponent<Character>().m_baseAI = target.AddComponent<BaseAI>();
-            var projectile = new GameObject("bolt").AddComponent<Projectile>();
-            projectile.m_owner = player;
-            projectile.m_backstabBonus = 3f;
 
-            projectile.OnHit(collider, Vector3.zero, false, Vector3.zero);
+            (float, float) SneakAfterAHitHolding(ItemDrop.ItemData weapon)
+            {
+                var player = GameWorld.NewPlayer();
+                if (weapon != null) player.EquipItem(weapon);
+                var projectile = new GameObject("projectile").AddComponent<Projectile>();
+                projectile.m_owner = player;
+                projectile.m_backstabBonus = 3f;
+                projectile.OnHit(collider, Vector3.zero, false, Vector3.zero);
+                var sneak = player.m_skills.GetSkill(Skills.SkillType.Sneak);
+                return (sneak.m_level, sneak.m_accumulator);
+            }
 
-            var sneak = player.m_skills.GetSkill(Skills.SkillType.Sneak);
-            Assert.Equal((1f, 1f), (sneak.m_level, sneak.m_accumulator));
+            Assert.Equal((1f, 1f), SneakAfterAHitHolding(bow));
+            Assert.Equal((1f, 1f), SneakAfterAHitHolding(crossbow));
+            Assert.Equal((0f, 0f), SneakAfterAHitHolding(null));
         }
 
         [Fact]

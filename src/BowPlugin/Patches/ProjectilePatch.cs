@@ -19,10 +19,8 @@ public static class ProjectilePatch
             return;
         if (!Player.m_localPlayer)
             return;
-        // Only a local weapon that both draws and needs a reload gets past here.
-        if (!currentWeapon.m_shared.m_attack.m_bowDraw)
-            return;
-        if (!currentWeapon.m_shared.m_attack.m_requiresReload)
+        // Only a local weapon that draws or needs a reload (a bow or a crossbow) gets past here.
+        if (!currentWeapon.m_shared.m_attack.m_bowDraw && !currentWeapon.m_shared.m_attack.m_requiresReload)
             return;
 
 
