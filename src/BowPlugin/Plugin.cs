@@ -287,6 +287,8 @@ namespace BowPlugin
             // Guards against Update running before Awake has bound the hotkey entry.
             if (_nextArrowKey == null) return;
             var player = Player.m_localPlayer;
+            // While loading, or dead before a respawn, there is no local player to take the keys.
+            if (player == null) return;
             if (Input.GetKeyDown(_nextArrowKey.Value) && player.TakeInput())
             {
                 BowFeature.SwitchArrow();

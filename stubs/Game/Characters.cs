@@ -241,6 +241,8 @@ public class Inventory
 
     public int GetWidth() => m_width;
 
+    public int GetHeight() => m_height;
+
     public List<ItemDrop.ItemData> GetAllItems() => m_inventory;
 
     public void GetAllItems(ItemDrop.ItemData.ItemType type, List<ItemDrop.ItemData> items) =>

@@ -25,24 +25,33 @@ namespace BowPlugin.Tests
         public void NextArrowHotkey_EquipsTheNextKindBySlotAndWraps()
         {
             var player = GameWorld.NewArcher("ArrowWood", "ArrowFlint", "ArrowWood");
-            player.EquipItem(player.GetInventory().GetAllItems()[1]);
+            player.EquipItem(player.GetInventory().GetAllItems()[3]);
 
+            // The first wood stack is the same kind, so the cycle wraps past it to flint.
             _game.Press(KeyCode.G);
             Assert.Equal("$item_arrow_flint", player.GetAmmoItem().m_shared.m_name);
             Assert.Equal("<size=28><color=red>$item_arrow_flint</color> equipped.</size>", LastMessage);
 
             _game.Press(KeyCode.G);
-            Assert.Same(player.GetInventory().GetAllItems()[1], player.GetAmmoItem());
+            Assert.Same(player.GetInventory().GetAllItems()[3], player.GetAmmoItem());
         }
 
         [Fact]
         public void NextArrowHotkey_TellsWhatIsMissingAndEquipsALoneBow()
         {
+            Player.m_localPlayer = null;
+            _game.Press(KeyCode.G);
+
             GameWorld.NewPlayer();
             _game.Press(KeyCode.G);
             Assert.Equal("<size=28>There's no bow in your inventory.</size>", LastMessage);
 
             GameWorld.NewArcher();
+            _game.Press(KeyCode.G);
+            Assert.Equal("<size=28>There's no arrow in your inventory.</size>", LastMessage);
+
+            GameWorld.NewArcher("BBP_Bolt_Wood", "BBP_Bolt_Flint");
+            MessageHud.instance.m_messages.Clear();
             _game.Press(KeyCode.G);
             Assert.Equal("<size=28>There's no arrow in your inventory.</size>", LastMessage);
 
@@ -109,13 +118,22 @@ namespace BowPlugin.Tests
             {
                 var crossbow = GameWorld.Weapon("$item_crossbow", Skills.SkillType.Crossbows);
                 player.EquipItem(crossbow);
+                var handlers = GameFixture.Handlers(Plugin._velocityMultiplier);
                 attack = NewAttack();
                 attack.Start(player, crossbow);
                 Assert.Equal((240f, -3f), (attack.m_projectileVel, attack.m_launchAngle));
+                Assert.Equal(handlers, GameFixture.Handlers(Plugin._velocityMultiplier));
+
+                // A changed multiplier scales the values the attack started with, once.
+                Plugin._velocityMultiplier.Value = 2f;
+                Plugin._accuracyMultiplier.Value = 0.5f;
+                Assert.Equal((120f, 4f, 5f, 10f), (attack.m_projectileVel, attack.m_projectileVelMin, attack.m_projectileAccuracy, attack.m_projectileAccuracyMin));
             }
             finally
             {
                 Plugin._xbowLaunchAngle.Value = -1f;
+                Plugin._velocityMultiplier.Value = 4f;
+                Plugin._accuracyMultiplier.Value = 0f;
             }
         }
 
@@ -191,6 +209,10 @@ namespace BowPlugin.Tests
                 var sword = GameWorld.Weapon("$item_sword", Skills.SkillType.Swords);
                 sword.m_shared.m_itemType = ItemDrop.ItemData.ItemType.OneHandedWeapon;
                 Assert.Contains("$item_backstab: <color=orange>1x</color>\n", ItemDrop.ItemData.GetTooltip(sword, 1, false, 0f));
+
+                var handlers = (GameFixture.Handlers(Plugin._sneakAttackMultiplier), GameFixture.Handlers(Plugin._critChance), GameFixture.Handlers(Plugin._critBonus));
+                ItemDrop.ItemData.GetTooltip(bow, 1, false, 0f);
+                Assert.Equal(handlers, (GameFixture.Handlers(Plugin._sneakAttackMultiplier), GameFixture.Handlers(Plugin._critChance), GameFixture.Handlers(Plugin._critBonus)));
 
                 Plugin._critChance.Value = 0f;
                 var tooltip = ItemDrop.ItemData.GetTooltip(bow, 1, false, 0f);

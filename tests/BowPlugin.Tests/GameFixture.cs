@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using BepInEx;
 using BepInEx.Bootstrap;
+using BepInEx.Configuration;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -49,6 +50,10 @@ namespace BowPlugin.Tests
         }
 
         public string ConfigFile => Path.Combine(ConfigDir, "seltetor.BowPlugin.cfg");
+
+        /// <summary>How many handlers the setting's SettingChanged event holds.</summary>
+        public static int Handlers<T>(ConfigEntry<T> entry) =>
+            (typeof(ConfigEntry<T>).GetField(nameof(entry.SettingChanged), BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(entry) as Delegate)?.GetInvocationList().Length ?? 0;
 
         /// <summary>One frame: time moves on, the loader's object gets Update, pressed keys settle.</summary>
         public void Frame(float dt = 0.02f)

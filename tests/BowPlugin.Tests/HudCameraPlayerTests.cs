@@ -31,12 +31,16 @@ namespace BowPlugin.Tests
         [Fact]
         public void Crosshair_HudAwakeTakesTheSelectionAndFollowsItsChanges()
         {
+            // A Hud left behind by an earlier world load.
+            var old = GameWorld.NewHud();
+            UnityEngine.Object.Destroy(old.gameObject);
             var hud = GameWorld.NewHud();
             Assert.Equal("crosshair_bow", hud.m_crosshairBow.sprite.name);
             try
             {
                 Plugin._crosshairSelection.Value = CrosshairSelection.PistolTarget;
                 Assert.Same(CustomCrosshairs._pistolTarget, hud.m_crosshairBow.sprite);
+                Assert.Equal("crosshair_bow", old.m_crosshairBow.sprite.name);
             }
             finally
             {
@@ -96,6 +100,7 @@ namespace BowPlugin.Tests
 
             hud.UpdateCrosshair(player, 0f);
             Assert.Equal(ZoomLevel.ZoomedOut, Plugin._zoomLevel);
+            hud.UpdateCrosshair(player, 0f);
             Assert.InRange(GameCamera.instance.m_fov, 35.1f, 69.9f);
             for (var i = 0; i < 10; i++) hud.UpdateCrosshair(player, 0f);
             Assert.Equal((ZoomLevel.FixedZoom, 70f), (Plugin._zoomLevel, GameCamera.instance.m_fov));
@@ -181,6 +186,15 @@ namespace BowPlugin.Tests
                 player.EquipItem(bow);
                 player.PlayerAttackInput(0.1f);
                 Assert.Equal(1f, bow.m_shared.m_attack.m_drawDurationMin);
+
+                // Input runs every frame; the next frames add no more handlers.
+                (int, int, int, int, int) Handlers() => (GameFixture.Handlers(Plugin._scaleByBowLevel), GameFixture.Handlers(Plugin._bowDrawSpeed),
+                    GameFixture.Handlers(Plugin._xbowRecoil), GameFixture.Handlers(Plugin._scaleByXbowLevel), GameFixture.Handlers(Plugin._xbowReloadSpeed));
+                var handlers = Handlers();
+                player.PlayerAttackInput(0.1f);
+                player.EquipItem(crossbow);
+                player.PlayerAttackInput(0.1f);
+                Assert.Equal(handlers, Handlers());
             }
             finally
             {

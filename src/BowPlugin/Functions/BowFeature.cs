@@ -60,8 +60,8 @@ namespace BowPlugin.Functions
                 return false;
             }
             
-            // Counts distinct ammo names across all ammo types, not only ammo that fits the held
-            // weapon.
+            // Counts distinct names of the ammo that fits the held weapon; bolts do not count for a
+            // bow.
             switch (CountArrowStacks())
             {
                 case 0:
@@ -95,7 +95,9 @@ namespace BowPlugin.Functions
             int count = 0;
             List<string> _items = new();
 
-            foreach (ItemDrop.ItemData item in Player.m_localPlayer.GetInventory().GetAllItems().Where(item => item.m_shared.m_itemType is ItemDrop.ItemData.ItemType.Ammo && !_items.Contains(item.m_shared.m_name)))
+            foreach (ItemDrop.ItemData item in Player.m_localPlayer.GetInventory().GetAllItems().Where(item => item.m_shared.m_itemType is ItemDrop.ItemData.ItemType.Ammo
+                                                                                                         && item.m_shared.m_ammoType == Player.m_localPlayer.GetCurrentWeapon().m_shared.m_ammoType
+                                                                                                         && !_items.Contains(item.m_shared.m_name)))
             {
                 _items.Add(item.m_shared.m_name);
                 count++;
@@ -105,8 +107,8 @@ namespace BowPlugin.Functions
         }
 
         /// <summary>
-        /// Picks the matching ammo whose inventory slot comes next after the current one, wrapping
-        /// to the first match when none follows.
+        /// Picks the matching ammo of another name whose inventory slot comes next after the
+        /// current one, wrapping to the first such stack when none follows.
         /// </summary>
         private static ItemDrop.ItemData? EquipNextArrow()
         {
@@ -123,13 +125,16 @@ namespace BowPlugin.Functions
             ItemDrop.ItemData? _fallback = null;
 
             // Consumables are accepted as well as ammo, provided their ammo type matches the
-            // weapon's.
+            // weapon's. Every stack of another name is a candidate, whatever its order in the list.
             foreach (ItemDrop.ItemData item in player.GetInventory().GetAllItems().Where(item => (item.m_shared.m_itemType is ItemDrop.ItemData.ItemType.Consumable or ItemDrop.ItemData.ItemType.Ammo)
                                                                                                  && item.m_shared.m_ammoType == player.GetCurrentWeapon().m_shared.m_ammoType
-                                                                                                 && !_items.Contains(item.m_shared.m_name)))
+                                                                                                 && item.m_shared.m_name != current.m_shared.m_name))
             {
                 _items.Add(item.m_shared.m_name);
                 int m_arrows = CalculateArrows(item);
+                // A slot at or before the current one counts after the last slot, so the cycle
+                // wraps to the first such stack.
+                if (m_arrows <= count) m_arrows += player.GetInventory().GetWidth() * player.GetInventory().GetHeight();
                 
                 // Keeps the lowest slot index above the current one; in an 8-wide grid, slot (2,1)
                 // gives 1*8+2 = 10.
@@ -145,8 +150,8 @@ namespace BowPlugin.Functions
                 }
             }
             
-            // When no slot follows the current one, the cycle restarts from the inventory's
-            // default ammo for this type.
+            // Only when no other name is carried does the inventory's default ammo for this type
+            // come back.
             return fallback == -1 ? player.GetInventory().GetAmmoItem(player.GetCurrentWeapon().m_shared.m_ammoType) : _fallback;
         }
 

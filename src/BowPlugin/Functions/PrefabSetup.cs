@@ -75,8 +75,9 @@ namespace BowPlugin.Functions
             // the suffix has to pick out exactly one embedded resource.
             var resourceName = execAssembly.GetManifestResourceNames().Single(str => str.EndsWith(filename));
 
-            using Stream stream = execAssembly.GetManifestResourceStream(resourceName);
-            // Within this using block, the stream is open for the whole load.
+            // The bundle reads its assets from the stream while it is loaded, so the stream stays
+            // open and is not disposed here.
+            Stream stream = execAssembly.GetManifestResourceStream(resourceName);
             return AssetBundle.LoadFromStream(stream);
         }
     }

@@ -15,6 +15,12 @@ namespace BowPlugin.Patches;
 [HarmonyPatch]
 public static class AttackPatch
 {
+    /// <summary>
+    /// The handlers the last tuned attack added to each setting. Each is removed before the next
+    /// attack adds its own, so only the latest attack follows a setting change.
+    /// </summary>
+    private static EventHandler _velocityChanged, _accuracyChanged, _bowLaunchAngleChanged, _xbowLaunchAngleChanged;
+
     [HarmonyPrefix]
     [HarmonyPatch(typeof(Attack))]
     [HarmonyPatch(nameof(Attack.FireProjectileBurst))]
@@ -133,13 +139,17 @@ public static class AttackPatch
             return;
         }
         
-        Plugin._velocityMultiplier.SettingChanged += delegate (object _, EventArgs _) { __instance.m_projectileVel *= Plugin._velocityMultiplier.Value; __instance.m_projectileVelMin *= Plugin._velocityMultiplier.Value; };;
-        // The multipliers scale this attack's current values, so a velocity of 60 with a
-        // multiplier of 1.5 becomes 90.
+        // The multipliers scale this attack's starting values, so a velocity of 60 with a
+        // multiplier of 1.5 becomes 90, and a later change of the setting scales 60 again.
+        var (velocity, velocityMin) = (__instance.m_projectileVel, __instance.m_projectileVelMin);
+        Plugin._velocityMultiplier.SettingChanged -= _velocityChanged;
+        Plugin._velocityMultiplier.SettingChanged += _velocityChanged = delegate (object _, EventArgs _) { __instance.m_projectileVel = velocity * Plugin._velocityMultiplier.Value; __instance.m_projectileVelMin = velocityMin * Plugin._velocityMultiplier.Value; };;
         __instance.m_projectileVel *= Plugin._velocityMultiplier.Value;
         __instance.m_projectileVelMin *= Plugin._velocityMultiplier.Value;
         
-        Plugin._accuracyMultiplier.SettingChanged += delegate (object _, EventArgs _) { __instance.m_projectileAccuracy *= Plugin._accuracyMultiplier.Value; __instance.m_projectileAccuracyMin *= Plugin._accuracyMultiplier.Value; } ;
+        var (accuracy, accuracyMin) = (__instance.m_projectileAccuracy, __instance.m_projectileAccuracyMin);
+        Plugin._accuracyMultiplier.SettingChanged -= _accuracyChanged;
+        Plugin._accuracyMultiplier.SettingChanged += _accuracyChanged = delegate (object _, EventArgs _) { __instance.m_projectileAccuracy = accuracy * Plugin._accuracyMultiplier.Value; __instance.m_projectileAccuracyMin = accuracyMin * Plugin._accuracyMultiplier.Value; } ;
         __instance.m_projectileAccuracy *= Plugin._accuracyMultiplier.Value;
         __instance.m_projectileAccuracyMin *= Plugin._accuracyMultiplier.Value;
         
@@ -147,12 +157,14 @@ public static class AttackPatch
         // settings.
         if (player.GetCurrentWeapon().m_shared.m_skillType == Skills.SkillType.Bows)
         {
-            Plugin._bowLaunchAngle.SettingChanged += delegate (object _, EventArgs _) { __instance.m_launchAngle = Plugin._bowLaunchAngle.Value; };;
+            Plugin._bowLaunchAngle.SettingChanged -= _bowLaunchAngleChanged;
+            Plugin._bowLaunchAngle.SettingChanged += _bowLaunchAngleChanged = delegate (object _, EventArgs _) { __instance.m_launchAngle = Plugin._bowLaunchAngle.Value; };;
             __instance.m_launchAngle = Plugin._bowLaunchAngle.Value;
         }
         else if (player.GetCurrentWeapon().m_shared.m_skillType == Skills.SkillType.Crossbows)
         {
-            Plugin._xbowLaunchAngle.SettingChanged += delegate (object _, EventArgs _) { __instance.m_launchAngle = Plugin._xbowLaunchAngle.Value; };;
+            Plugin._xbowLaunchAngle.SettingChanged -= _xbowLaunchAngleChanged;
+            Plugin._xbowLaunchAngle.SettingChanged += _xbowLaunchAngleChanged = delegate (object _, EventArgs _) { __instance.m_launchAngle = Plugin._xbowLaunchAngle.Value; };;
             __instance.m_launchAngle = Plugin._xbowLaunchAngle.Value;
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,12 @@ public static class HudPatch
     /// one the player chose.
     /// </summary>
     private static bool _justWalk;
+
+    /// <summary>
+    /// The crosshair handler the last woken Hud added; the next Hud removes it, so a Hud left
+    /// behind by a world load is not kept or touched.
+    /// </summary>
+    private static EventHandler _crosshairSelectionChanged;
 
     [HarmonyPriority(Priority.Last)]
     [HarmonyPostfix]
@@ -125,7 +132,8 @@ public static class HudPatch
                 }
             }
         }
-        else
+        // With auto zoom on, the auto zoom branch has already taken this frame's zoom-out step.
+        else if (Plugin._enableAutoZoom.Value == Toggle.Off)
         {
             Plugin._zoomOutDelayTimer = 1f;
             ZoomedOut();
@@ -165,8 +173,11 @@ public static class HudPatch
 
         // Reapplies the sprite whenever the selection setting changes. Unknown values keep the
         // current sprite.
-        Plugin._crosshairSelection.SettingChanged += delegate
+        Plugin._crosshairSelection.SettingChanged -= _crosshairSelectionChanged;
+        Plugin._crosshairSelection.SettingChanged += _crosshairSelectionChanged = delegate
         {
+            // A Hud destroyed by a logout is left alone until the next Hud wakes.
+            if (!__instance) return;
             __instance.m_crosshairBow.sprite = Plugin._crosshairSelection.Value switch
             {
                 CrosshairSelection.PistolTarget => CustomCrosshairs._pistolTarget,

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BowPlugin.Functions;
 using BowPlugin.Utils;
@@ -9,6 +10,13 @@ namespace BowPlugin.Patches;
 [HarmonyPatch]
 public static class PlayerPatch
 {
+    /// <summary>
+    /// The handlers these patches last added to each setting. Each is removed before its
+    /// replacement is added, so a patch that runs every frame keeps one handler per setting.
+    /// </summary>
+    private static EventHandler _scaleByBowLevelChanged, _xbowRecoilChanged, _scaleByXbowLevelChanged,
+        _bowDrawSpeedChanged, _xbowReloadSpeedChanged;
+
     /// <summary>
     /// Forces camera-following rotation only when the toggle is on, a real weapon (not the unarmed
     /// one) is held, and the player is neither running nor emoting. Returning false skips the
@@ -42,7 +50,8 @@ public static class PlayerPatch
         if (__instance.GetCurrentWeapon() != null)
             if (__instance.GetCurrentWeapon().m_shared.m_attack.m_bowDraw)
             {
-                Plugin._scaleByBowLevel.SettingChanged += (a, c) => { ToggleScaleByBowLevel(__instance); };
+                Plugin._scaleByBowLevel.SettingChanged -= _scaleByBowLevelChanged;
+                Plugin._scaleByBowLevel.SettingChanged += _scaleByBowLevelChanged = (a, c) => { ToggleScaleByBowLevel(__instance); };
                 ToggleScaleByBowLevel(__instance);
             }
 
@@ -50,13 +59,15 @@ public static class PlayerPatch
         // Everything below applies only to weapons that need reloading.
         if (!__instance.GetCurrentWeapon().m_shared.m_attack.m_requiresReload) return true;
 
-        Plugin._xbowRecoil.SettingChanged += (a, c) =>
+        Plugin._xbowRecoil.SettingChanged -= _xbowRecoilChanged;
+        Plugin._xbowRecoil.SettingChanged += _xbowRecoilChanged = (a, c) =>
         {
             __instance.GetCurrentWeapon().m_shared.m_attack.m_recoilPushback = Plugin._xbowRecoil.Value;
         };
         __instance.GetCurrentWeapon().m_shared.m_attack.m_recoilPushback = Plugin._xbowRecoil.Value;
 
-        Plugin._scaleByXbowLevel.SettingChanged += (a, c) => { ToggleScaleByXbowLevel(__instance); };
+        Plugin._scaleByXbowLevel.SettingChanged -= _scaleByXbowLevelChanged;
+        Plugin._scaleByXbowLevel.SettingChanged += _scaleByXbowLevelChanged = (a, c) => { ToggleScaleByXbowLevel(__instance); };
         ToggleScaleByXbowLevel(__instance);
 
         return true;
@@ -144,7 +155,8 @@ public static class PlayerPatch
         else
         {
             player.GetCurrentWeapon().m_shared.m_attack.m_drawDurationMin = 2.5f;
-            Plugin._bowDrawSpeed.SettingChanged += (a, c) =>
+            Plugin._bowDrawSpeed.SettingChanged -= _bowDrawSpeedChanged;
+            Plugin._bowDrawSpeed.SettingChanged += _bowDrawSpeedChanged = (a, c) =>
             {
                 player.GetCurrentWeapon().m_shared.m_attack.m_drawDurationMin = Plugin._bowDrawSpeed.Value;
             };
@@ -167,7 +179,8 @@ public static class PlayerPatch
         else
         {
             player.GetCurrentWeapon().m_shared.m_attack.m_reloadTime = 3.5f;
-            Plugin._xbowReloadSpeed.SettingChanged += (a, c) =>
+            Plugin._xbowReloadSpeed.SettingChanged -= _xbowReloadSpeedChanged;
+            Plugin._xbowReloadSpeed.SettingChanged += _xbowReloadSpeedChanged = (a, c) =>
             {
                 player.GetCurrentWeapon().m_shared.m_attack.m_reloadTime = Plugin._xbowReloadSpeed.Value;
             };

@@ -27,9 +27,10 @@ public static class ProjectilePatch
         var hitObject = collider ? Projectile.FindHitObject(collider) : null;
         var destructible = hitObject ? hitObject.GetComponent<IDestructible>() : null;
         var didDamage = false;
-        var hitCharacter = false;
+        // The game's own OnHit deals the area damage after this prefix, so an area hit only
+        // checks the target here; dealing it here as well would hit every target twice.
         if (__instance.m_aoe > 0f)
-            __instance.DoAOE(hitPoint, ref hitCharacter, ref didDamage);
+            didDamage = destructible != null && __instance.IsValidTarget(destructible);
         else if (destructible != null)
         {
             // Invalid targets return before any Sneak gain.

@@ -7,6 +7,12 @@ namespace BowPlugin.Utils
     public static class Helper
     {
         /// <summary>
+        /// The handlers the tooltip methods below last added to each setting. Each is removed
+        /// before its replacement is added, so a tooltip shown every frame keeps one per setting.
+        /// </summary>
+        private static EventHandler _sneakAttackMultiplierChanged, _critChanceChanged, _critBonusChanged;
+
+        /// <summary>
         /// Maps value in [min, max] onto a sine quarter-wave, giving fast early gains that flatten
         /// toward 1. Example: min 0, max 100, value 50 gives sin(pi/4) ≈ 0.707. Equal min and max
         /// divide by zero.
@@ -80,7 +86,8 @@ namespace BowPlugin.Utils
         {
             var num = backstabBonus;
             num = (1f + skillFactor) * backstabBonus / 2f;
-            Plugin._sneakAttackMultiplier.SettingChanged += (sender, args) =>
+            Plugin._sneakAttackMultiplier.SettingChanged -= _sneakAttackMultiplierChanged;
+            Plugin._sneakAttackMultiplier.SettingChanged += _sneakAttackMultiplierChanged = (sender, args) =>
             {
                 num *= Plugin._sneakAttackMultiplier.Value;
             };
@@ -111,9 +118,11 @@ namespace BowPlugin.Utils
         {
             var num = 0f;
             var num2 = 0f;
-            Plugin._critChance.SettingChanged += (sender, args) => { num = Plugin._critChance.Value; };
+            Plugin._critChance.SettingChanged -= _critChanceChanged;
+            Plugin._critChance.SettingChanged += _critChanceChanged = (sender, args) => { num = Plugin._critChance.Value; };
             num = Plugin._critChance.Value;
-            Plugin._critBonus.SettingChanged += (sender, args) => { num2 = Plugin._critBonus.Value; };
+            Plugin._critBonus.SettingChanged -= _critBonusChanged;
+            Plugin._critBonus.SettingChanged += _critBonusChanged = (sender, args) => { num2 = Plugin._critBonus.Value; };
             num2 = Plugin._critBonus.Value;
             var text = $"\n$bbp_critical_chance: <color=orange>{num}%</color>" +
                        $"\n$bbp_critical_damage: <color=orange>{num2}x</color>";
