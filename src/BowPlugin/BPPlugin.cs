@@ -227,7 +227,7 @@ namespace BowPlugin
 
             if (keysConfig != null)
             {
-                if (keysConfig.Value.IsDown())
+                if (keysConfig.Value.IsDown() && Player.m_localPlayer != null)
                 {
                     SwitchArrows();
                 }
@@ -315,7 +315,7 @@ namespace BowPlugin
 
         /// <summary>
         /// Stacks are counted by distinct item name, so split stacks of the same arrow count once.
-        /// Every Ammo item counts, whatever its ammo type.
+        /// Only Ammo items that fit the ranged weapon count.
         /// </summary>
         private int CountArrowStacks()
         {
@@ -324,7 +324,8 @@ namespace BowPlugin
 
             foreach (ItemDrop.ItemData item in mplayer.GetInventory().GetAllItems())
             {
-                if (item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo && !stackNames.Contains(item.m_shared.m_name))
+                if (item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo && item.m_shared.m_ammoType == rangeAttackWeapon.m_shared.m_ammoType &&
+                    !stackNames.Contains(item.m_shared.m_name))
                 {
                     stackNames.Add(item.m_shared.m_name);
                     stackCount++;
@@ -335,9 +336,8 @@ namespace BowPlugin
         }
 
         /// <summary>
-        /// This picks the matching ammo in the nearest inventory slot after the equipped one, in
-        /// row-major order. When no such slot exists, it wraps to the inventory's default ammo for
-        /// this weapon's ammo type.
+        /// This picks the matching ammo of another name in the nearest inventory slot after the
+        /// equipped one, in row-major order. When no such slot exists, it wraps to the first one.
         /// </summary>
         private ItemDrop.ItemData EquipNextArrow()
         {
@@ -358,15 +358,18 @@ namespace BowPlugin
             foreach (ItemDrop.ItemData item in mplayer.GetInventory().GetAllItems())
             {
                 // Consumables are accepted as well, as long as their ammo type matches the weapon.
-                // Only the first stack seen of each name is considered.
+                // Every stack of another name is considered.
                 if ((item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo ||
                    item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Consumable) &&
                    item.m_shared.m_ammoType == rangeAttackWeapon.m_shared.m_ammoType &&
-                   !arrowTypes.Contains(item.m_shared.m_name))
+                   item.m_shared.m_name != equippedAmmo.m_shared.m_name)
                 {
                     arrowTypes.Add(item.m_shared.m_name);
 
                     var arrowValue = CalculateArrows(item);
+                    // A slot at or before the equipped one counts after the last slot, so the
+                    // search wraps around to it.
+                    if (arrowValue <= equippedValue) arrowValue += mplayer.GetInventory().GetWidth() * mplayer.GetInventory().GetHeight();
 
                     // The first candidate beyond the equipped slot seeds the choice, and later
                     // ones replace it only if they are closer. For example, with the equipped slot
@@ -384,8 +387,7 @@ namespace BowPlugin
                 }
             }
 
-            // No candidate lies after the equipped slot, so the search wraps around to the first
-            // one.
+            // No stack of another name is carried, so the inventory's default ammo comes back.
             if (selectedValue == -1)
             {
                 return mplayer.GetInventory().GetAmmoItem(rangeAttackWeapon.m_shared.m_ammoType);
@@ -426,9 +428,9 @@ namespace BowPlugin
             // name. A missing or duplicated bundle therefore fails here at startup.
             var resourceName = execAssembly.GetManifestResourceNames().Single(str => str.EndsWith(filename));
 
-            // The bundle is read while the stream is still open, and the stream is disposed after
-            // loading.
-            using var stream = execAssembly.GetManifestResourceStream(resourceName);
+            // The bundle reads its assets from the stream while it is loaded, so the stream stays
+            // open and is not disposed here.
+            var stream = execAssembly.GetManifestResourceStream(resourceName);
             return AssetBundle.LoadFromStream(stream);
         }
         #endregion

@@ -206,9 +206,10 @@ namespace BowPlugin
             // count how many arrow stacks player has
             foreach (ItemDrop.ItemData item in vPlayer.GetInventory().GetAllItems())
             {
-                // Counts distinct names of every Ammo item, whatever ammo type it belongs to.
+                // Counts distinct names of the Ammo items that fit the current weapon.
                 // Consumable items are not counted here, although they can be cycled to.
-                if (item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo)
+                if (item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo &&
+                    item.m_shared.m_ammoType == vPlayer.GetCurrentWeapon().m_shared.m_ammoType)
                 {
                     if (!ammoNames.Contains(item.m_shared.m_name))
                     {
@@ -241,7 +242,7 @@ namespace BowPlugin
             else
             {
                 // The current ammo's slot is the reference point. Stacks in the same slot or
-                // earlier are never chosen here.
+                // earlier count after the last slot, so the cycle wraps to them.
                 int currentArrowIndex = CalculateArrows(vPlayer.GetAmmoItem());
                 int indexer = -1; // distance between arrow stacks
                 ItemDrop.ItemData returnValue = null;
@@ -252,11 +253,12 @@ namespace BowPlugin
                     p.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Consumable) &&
                     p.m_shared.m_ammoType == currentWeapon.m_shared.m_ammoType))
                 {
-                    // if it's an arrow stack we do not already know 
-                    if (!ammoNames.Contains(item.m_shared.m_name))
+                    // every stack of another arrow type is a candidate
+                    if (item.m_shared.m_name != currentAmmoItem.m_shared.m_name)
                     {
                         ammoNames.Add(item.m_shared.m_name);
                         int index = CalculateArrows(item);
+                        if (index <= currentArrowIndex) index += vPlayer.GetInventory().GetWidth() * vPlayer.GetInventory().GetHeight();
 
                         // Keeps the smallest slot index that is still after the current ammo's
                         // slot. An indexer of -1 means nothing has been found yet, and it is never
@@ -274,11 +276,11 @@ namespace BowPlugin
                     }
                 }
 
-                // no arrow found from higher stack so use lowest
+                // no other arrow type found so use lowest
                 if (indexer == -1)
                 {
-                    // With no stack after the current one, cycling wraps to the stack the game's
-                    // own ammo lookup picks for this ammo type.
+                    // With no stack of another type, cycling goes to the stack the game's own
+                    // ammo lookup picks for this ammo type.
                     return vPlayer.GetInventory().GetAmmoItem(currentWeapon.m_shared.m_ammoType);
                 }
 

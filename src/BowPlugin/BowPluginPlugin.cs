@@ -237,7 +237,7 @@ namespace BowPlugin
             }
             if (keysConfig != null)
             {
-                if (keysConfig.Value.IsDown())
+                if (keysConfig.Value.IsDown() && Player.m_localPlayer != null)
                 {
                     SwitchArrows();
                 }
@@ -316,8 +316,8 @@ namespace BowPlugin
         }
 
         /// <summary>
-        /// Counts every Ammo item, whatever its ammo type, so arrows for a different weapon are
-        /// included in the count.
+        /// Counts the Ammo items that fit the current weapon, so arrows for a different weapon are
+        /// left out of the count.
         /// </summary>
         private int CountArrowStacks()
         {
@@ -325,7 +325,8 @@ namespace BowPlugin
             List<string> added = new List<string>();
             foreach (ItemDrop.ItemData itemData in mplayer.GetInventory().GetAllItems())
             {
-                if (itemData.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo)
+                if (itemData.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo &&
+                    itemData.m_shared.m_ammoType == mplayer.GetCurrentWeapon().m_shared.m_ammoType)
                 {
                     if (!added.Contains(itemData.m_shared.m_name))
                     {
@@ -338,8 +339,9 @@ namespace BowPlugin
         }
 
         /// <summary>
-        /// Cycles in inventory order. It picks the ammo with the smallest grid index greater than
-        /// the equipped one and wraps to the inventory's default ammo when none is higher.
+        /// Cycles in inventory order. It picks the ammo of another name with the smallest grid
+        /// index greater than the equipped one and wraps to the lowest such index when none is
+        /// higher.
         /// </summary>
         private ItemDrop.ItemData EquipNextArrow()
         {
@@ -362,13 +364,15 @@ namespace BowPlugin
             foreach (ItemDrop.ItemData itemData in mplayer.GetInventory().GetAllItems())
             {
                 // Consumables are accepted as well, so items with a matching ammo type take part
-                // in the cycle. Only the first stack of each name is considered.
+                // in the cycle. Every stack of another name is considered; one at or before the
+                // equipped slot counts after the last slot, so the cycle wraps to it.
                 if ((itemData.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Ammo || itemData.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Consumable) &&
                     itemData.m_shared.m_ammoType == weapon.m_shared.m_ammoType &&
-                    !added.Contains(itemData.m_shared.m_name))
+                    itemData.m_shared.m_name != arrow.m_shared.m_name)
                 {
                     added.Add(itemData.m_shared.m_name);
                     int currentPosition = CalculateArrows(itemData);
+                    if (currentPosition <= arrowPosition) currentPosition += mplayer.GetInventory().GetWidth() * mplayer.GetInventory().GetHeight();
                     if (currentPosition > arrowPosition)
                     {
                         if (lowestPositionSoFar == -1)

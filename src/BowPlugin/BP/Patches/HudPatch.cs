@@ -14,6 +14,12 @@ public static class HudPatch
     /// </summary>
     private static bool justWalk;
 
+    /// <summary>
+    /// The handlers the last HUD update and the last woken HUD added; each is removed before its
+    /// replacement is added.
+    /// </summary>
+    private static System.EventHandler crosshairColorChanged, crosshairSelectionChanged;
+
     // Update crosshair UI and zoom on player weapon.
     [HarmonyPriority(Priority.Last)]
     [HarmonyPatch(typeof(Hud), nameof(Hud.UpdateCrosshair))]
@@ -28,9 +34,9 @@ public static class HudPatch
         if (!Plugin.rangeAttackWeapon.m_shared.m_attack.m_bowDraw ||
             Plugin.rangeAttackWeapon.m_shared.m_skillType != Skills.SkillType.Bows) return;
         var crosshairColor = Color.white;
-        // A new handler is added on every HUD update and none is removed, so the handler count
-        // grows each frame.
-        Plugin.crosshairColor.SettingChanged += (a, c) => crosshairColor = Plugin.crosshairColor.Value switch
+        // The handler of the last HUD update is removed first, so one stays.
+        Plugin.crosshairColor.SettingChanged -= crosshairColorChanged;
+        Plugin.crosshairColor.SettingChanged += crosshairColorChanged = (a, c) => crosshairColor = Plugin.crosshairColor.Value switch
         {
             Plugin.CrosshairColor.Blue    => Color.blue,
             Plugin.CrosshairColor.Cyan    => Color.cyan,
@@ -91,9 +97,9 @@ public static class HudPatch
             : 0.4f;
         // Zoom stays at default for the first 0.05 s, then ramps to full over ZoomInTime.
         var ZoomInAmount = Mathf.InverseLerp(.05f, ZoomInTime, Plugin.zoomInTimer);
-        // The target FOV is saved as previousZoom so that zooming out starts from the last zoomed
-        // value. Full zoom is default / 2.5, so 65 gives 26.
-        var num2 = Plugin.previousZoom =
+        // The target FOV is saved as previousZoom when it is applied, so that zooming out starts
+        // from the last zoomed value. Full zoom is default / 2.5, so 65 gives 26.
+        var num2 =
             Mathf.Lerp(Plugin.defaultZoom, Plugin.defaultZoom / 2.5f,
                 ZoomInAmount);
         // The inner test repeats the outer one, so the else branch is never reached. Auto zoom
@@ -103,7 +109,7 @@ public static class HudPatch
             {
                 Plugin.zoomInTimer += Time.deltaTime;
                 Plugin.zoomLevel = Plugin.ZoomLevel.ZoomedIn;
-                GameCamera.instance.m_fov = num2;
+                GameCamera.instance.m_fov = Plugin.previousZoom = num2;
                 Plugin.currentZoom = num2;
                 return;
             }
@@ -130,7 +136,7 @@ public static class HudPatch
                 Plugin.zoomInTimer += Time.deltaTime;
                 Plugin.zoomOutDelayTimer = 0f;
                 Plugin.zoomLevel = Plugin.ZoomLevel.ZoomedIn;
-                GameCamera.instance.m_fov = num2;
+                GameCamera.instance.m_fov = Plugin.previousZoom = num2;
                 Plugin.currentZoom = num2;
             }
         }
@@ -149,10 +155,12 @@ public static class HudPatch
     {
         // Returning false skips the game's own Awake for a HUD that has no crosshair.
         if (__instance.m_crosshair == null) return false;
-        // The handler captures this HUD instance and is never unsubscribed, so it outlives the
-        // HUD.
-        Plugin.crosshairSelection.SettingChanged += (a, c) =>
+        // The handler captures this HUD instance; the next HUD to wake replaces it, and a HUD
+        // destroyed before then is left alone.
+        Plugin.crosshairSelection.SettingChanged -= crosshairSelectionChanged;
+        Plugin.crosshairSelection.SettingChanged += crosshairSelectionChanged = (a, c) =>
         {
+            if (!__instance) return;
             var crosshairImage = __instance.m_crosshairBow.gameObject.GetComponent<Image>();
             crosshairImage.sprite = Plugin.crosshairSelection.Value switch
             {

@@ -47,6 +47,11 @@ public static class PlayerPatch
     [HarmonyPatch(typeof(Player), nameof(Player.PlayerAttackInput))]
     public class PlayerAttackInput_Patch
     {
+        /// <summary>
+        /// The handlers the last input frame added; each frame removes them before adding its own.
+        /// </summary>
+        private static System.EventHandler _scaleByBowLevelChanged, _scaleByXbowLevelChanged;
+
         public static bool Prefix(Player __instance, float dt)
         {
             // Only the local player's input changes the shared weapon state.
@@ -54,9 +59,9 @@ public static class PlayerPatch
             Plugin.rangeAttackWeapon = __instance.GetCurrentWeapon();
             if (Plugin.rangeAttackWeapon is { m_shared: { m_attack.m_bowDraw: true } })
             {
-                // Subscribed again on every input frame and never removed, so the handlers build
-                // up.
-                Plugin.scaleByBowLevel.SettingChanged += (a, c) => ToggleScaleByBowLevel(__instance);
+                // The handler of the last input frame is removed first, so one stays.
+                Plugin.scaleByBowLevel.SettingChanged -= _scaleByBowLevelChanged;
+                Plugin.scaleByBowLevel.SettingChanged += _scaleByBowLevelChanged = (a, c) => ToggleScaleByBowLevel(__instance);
                 ToggleScaleByBowLevel(__instance);
             }
 
@@ -65,7 +70,8 @@ public static class PlayerPatch
                 // Writes the configured recoil into the weapon's shared data, so the change
                 // persists.
                 Plugin.rangeAttackWeapon.m_shared.m_attack.m_recoilPushback = Plugin.xbowRecoil.Value;
-                Plugin.scaleByXbowLevel.SettingChanged += (a, c) => ToggleScaleByXbowLevel(__instance);
+                Plugin.scaleByXbowLevel.SettingChanged -= _scaleByXbowLevelChanged;
+                Plugin.scaleByXbowLevel.SettingChanged += _scaleByXbowLevelChanged = (a, c) => ToggleScaleByXbowLevel(__instance);
                 ToggleScaleByXbowLevel(__instance);
             }
 

@@ -17,12 +17,12 @@ public static class ProjectilePatch
         var gameObject = collider ? Projectile.FindHitObject(collider) : null;
         var destructible = gameObject ? gameObject.GetComponent<IDestructible>() : null;
         var hitAnything = false;
-        var hitCharacter = false;
         // Mirrors the game's hit detection, so the sneak award applies only when the projectile
-        // would really register a hit. A hit on an invalid target returns early.
+        // would really register a hit. A hit on an invalid target returns early. The game's own
+        // OnHit deals the area damage after this prefix, so an area hit only checks the target.
         if (__instance.m_aoe > 0f)
         {
-            __instance.DoAOE(hitPoint, ref hitCharacter, ref hitAnything);
+            hitAnything = destructible != null && __instance.IsValidTarget(destructible);
         }
         else if (destructible != null)
         {

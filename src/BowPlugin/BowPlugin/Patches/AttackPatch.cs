@@ -10,6 +10,12 @@ namespace BowPlugin.BowPlugin.Patches
     [HarmonyPatch(typeof(Attack))]
     public static class AttackPatch
     {
+        /// <summary>
+        /// The handlers the last scaled attack added; each is removed before the next attack adds
+        /// its own, so only the latest attack follows a setting change.
+        /// </summary>
+        private static System.EventHandler _velocityChanged, _accuracyChanged;
+
         [HarmonyPrefix]
         [HarmonyPatch("OnAttackTrigger")]
         public static void OnAttackTrigger_Patch(Attack __instance)
@@ -56,21 +62,25 @@ namespace BowPlugin.BowPlugin.Patches
             }
             else if (__instance != null && character.IsPlayer())
             {
-                // Each Start adds another handler, and each handler multiplies the current values
-                // again, so values compound when the setting changes after an attack has started.
-                BowPluginPlugin.velocityMultiplier.SettingChanged += delegate (object a, System.EventArgs c)
+                // Each Start replaces the previous attack's handler, and the handler scales the
+                // values this attack started with, so a changed setting applies once.
+                var (velocity, velocityMin) = (__instance.m_projectileVel, __instance.m_projectileVelMin);
+                BowPluginPlugin.velocityMultiplier.SettingChanged -= _velocityChanged;
+                BowPluginPlugin.velocityMultiplier.SettingChanged += _velocityChanged = delegate (object a, System.EventArgs c)
                 {
-                    __instance.m_projectileVel *= BowPluginPlugin.velocityMultiplier.Value;
-                    __instance.m_projectileVelMin *= BowPluginPlugin.velocityMultiplier.Value;
+                    __instance.m_projectileVel = velocity * BowPluginPlugin.velocityMultiplier.Value;
+                    __instance.m_projectileVelMin = velocityMin * BowPluginPlugin.velocityMultiplier.Value;
                 };
                 // With the default multiplier of 5, a base velocity of 60 becomes 300.
                 __instance.m_projectileVel *= BowPluginPlugin.velocityMultiplier.Value;
                 __instance.m_projectileVelMin *= BowPluginPlugin.velocityMultiplier.Value;
 
-                BowPluginPlugin.accuracyMultiplier.SettingChanged += delegate (object a, System.EventArgs c)
+                var (accuracy, accuracyMin) = (__instance.m_projectileAccuracy, __instance.m_projectileAccuracyMin);
+                BowPluginPlugin.accuracyMultiplier.SettingChanged -= _accuracyChanged;
+                BowPluginPlugin.accuracyMultiplier.SettingChanged += _accuracyChanged = delegate (object a, System.EventArgs c)
                 {
-                    __instance.m_projectileAccuracy *= BowPluginPlugin.accuracyMultiplier.Value;
-                    __instance.m_projectileAccuracyMin *= BowPluginPlugin.accuracyMultiplier.Value;
+                    __instance.m_projectileAccuracy = accuracy * BowPluginPlugin.accuracyMultiplier.Value;
+                    __instance.m_projectileAccuracyMin = accuracyMin * BowPluginPlugin.accuracyMultiplier.Value;
                 };
                 // The accuracy multiplier defaults to 0, which scales the spread to zero.
                 __instance.m_projectileAccuracy *= BowPluginPlugin.accuracyMultiplier.Value;

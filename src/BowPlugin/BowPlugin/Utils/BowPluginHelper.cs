@@ -20,6 +20,12 @@ namespace BowPlugin.BowPlugin.Utils
             Crossbow = 102
         }
         public static ItemDrop.ItemData _playerAttackWeapon = null;
+
+        /// <summary>
+        /// The handler BackstabBonusMultiplier last added; each call removes it before adding its
+        /// own, so a tooltip shown every frame keeps one.
+        /// </summary>
+        private static EventHandler _sneakAttackMultiplierChanged;
         /// <summary>
         /// The key pairs a weapon type code with its attack animation. The stagger value is
         /// replaced only when both match.
@@ -140,7 +146,8 @@ namespace BowPlugin.BowPlugin.Utils
             float bonus = backstabBonus;
             bonus = (1f + skillFactor) * backstabBonus / 2f;
 
-            BowPluginPlugin.sneakAttackMultiplier.SettingChanged += delegate (object a, EventArgs c)
+            BowPluginPlugin.sneakAttackMultiplier.SettingChanged -= _sneakAttackMultiplierChanged;
+            BowPluginPlugin.sneakAttackMultiplier.SettingChanged += _sneakAttackMultiplierChanged = delegate (object a, EventArgs c)
             {
                 bonus *= BowPluginPlugin.sneakAttackMultiplier.Value;
             };
