@@ -342,7 +342,6 @@ namespace BowPlugin
         private ItemDrop.ItemData EquipNextArrow()
         {
             ItemDrop.ItemData equippedAmmo = this.mplayer.GetAmmoItem();
-            List<string> arrowTypes = new List<string>();
 
             // With nothing equipped, there is no slot position to step from, so the default ammo
             // is returned.
@@ -364,8 +363,6 @@ namespace BowPlugin
                    item.m_shared.m_ammoType == rangeAttackWeapon.m_shared.m_ammoType &&
                    item.m_shared.m_name != equippedAmmo.m_shared.m_name)
                 {
-                    arrowTypes.Add(item.m_shared.m_name);
-
                     var arrowValue = CalculateArrows(item);
                     // A slot at or before the equipped one counts after the last slot, so the
                     // search wraps around to it.

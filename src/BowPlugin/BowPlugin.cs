@@ -231,7 +231,6 @@ namespace BowPlugin
             // Current arrow bow and index in startIndex
             ItemDrop.ItemData currentWeapon = vPlayer.GetCurrentWeapon();
             ItemDrop.ItemData currentAmmoItem = vPlayer.GetAmmoItem();
-            List<string> ammoNames = new List<string>();
 
             // no arrow equipped so we use first one
             if (currentAmmoItem == null)
@@ -256,7 +255,6 @@ namespace BowPlugin
                     // every stack of another arrow type is a candidate
                     if (item.m_shared.m_name != currentAmmoItem.m_shared.m_name)
                     {
-                        ammoNames.Add(item.m_shared.m_name);
                         int index = CalculateArrows(item);
                         if (index <= currentArrowIndex) index += vPlayer.GetInventory().GetWidth() * vPlayer.GetInventory().GetHeight();
 

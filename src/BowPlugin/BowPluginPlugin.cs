@@ -348,7 +348,6 @@ namespace BowPlugin
 
             ItemDrop.ItemData weapon = mplayer.GetCurrentWeapon();
             ItemDrop.ItemData arrow = mplayer.GetAmmoItem();
-            List<string> added = new List<string>();
 
             // With no ammo equipped it falls back to whatever ammo the inventory returns for this
             // weapon's ammo type.
@@ -370,7 +369,6 @@ namespace BowPlugin
                     itemData.m_shared.m_ammoType == weapon.m_shared.m_ammoType &&
                     itemData.m_shared.m_name != arrow.m_shared.m_name)
                 {
-                    added.Add(itemData.m_shared.m_name);
                     int currentPosition = CalculateArrows(itemData);
                     if (currentPosition <= arrowPosition) currentPosition += mplayer.GetInventory().GetWidth() * mplayer.GetInventory().GetHeight();
                     if (currentPosition > arrowPosition)

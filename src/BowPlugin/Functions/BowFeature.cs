@@ -114,7 +114,6 @@ namespace BowPlugin.Functions
         {
             Player player = Player.m_localPlayer;
             ItemDrop.ItemData? current = player.GetAmmoItem();
-            List<string> _items = new();
 
             // With no ammo equipped, hands off to the inventory's own choice for this ammo type.
             if (current == null)
@@ -130,7 +129,6 @@ namespace BowPlugin.Functions
                                                                                                  && item.m_shared.m_ammoType == player.GetCurrentWeapon().m_shared.m_ammoType
                                                                                                  && item.m_shared.m_name != current.m_shared.m_name))
             {
-                _items.Add(item.m_shared.m_name);
                 int m_arrows = CalculateArrows(item);
                 // A slot at or before the current one counts after the last slot, so the cycle
                 // wraps to the first such stack.
